@@ -10,7 +10,7 @@ SUDO=""
 $SUDO apt-get update
 $SUDO env DEBIAN_FRONTEND=noninteractive apt-get install -y --no-install-recommends \
     mono-runtime libmono-system-windows-forms4.0-cil libmono-system-data4.0-cil \
-    libmono-system-serviceprocess4.0-cil libmono-system-xml-linq4.0-cil libgdiplus \
+    libmono-system-serviceprocess4.0-cil libmono-system-xml-linq4.0-cil mono-devel libgdiplus \
     xvfb xauth imagemagick xdotool xchm python3 unixodbc odbc-mariadb mariadb-server
 
 if ! $SUDO mysqladmin ping >/dev/null 2>&1; then

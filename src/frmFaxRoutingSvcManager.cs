@@ -591,6 +591,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             this.lvwFaxStatus.View = System.Windows.Forms.View.Details;
             this.lvwFaxStatus.ItemMouseHover += new ListViewItemMouseHoverEventHandler(listView1_ItemMouseHover);
             this.lvwFaxStatus.ColumnClick += new ColumnClickEventHandler(listView1_ColumnClick);
+            this.lvwFaxStatus.DoubleClick += new EventHandler(menuFaxDetails_Click);
             // 
             // colJobNo
             // 
@@ -1560,7 +1561,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             {
               sb.AppendFormat("Fax Result Id = {0}\n", sdr["fax_result_id"].Value);
               sb.AppendFormat("To Name = {0}\n", sdr["to_name"].Value);
-              sb.AppendFormat("To Company = {0}\n", sdr["to_name"].Value);
+              sb.AppendFormat("To Company = {0}\n", sdr["to_company"].Value);
               sb.AppendFormat("Fax# = {0}\n", sdr["to_fax"].Value);
               sb.AppendFormat("Doc Type = {0}\n", sdr["doc_type"].Value);
               sb.AppendFormat("Doc ID = {0}\n", sdr["doc_id"].Value);

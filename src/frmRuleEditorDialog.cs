@@ -298,8 +298,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 
 		/// <summary>
 		/// For enterprise, practice and location a list item must be selected, or SelectedItems[0]
-		/// throws. Practice returns the name column. Enterprise returns the id. Location returns
-		/// the item text, which holds the location name.
+		/// throws. Enterprise and practice return the name column. Location returns the item text,
+		/// which holds the location name.
 		/// </summary>
 		public string RuleDataDetails
 		{
@@ -308,7 +308,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 				switch( m_routingRule.RuleType )
 				{
 					case FaxRoutingRuleType.enterprise:
-						return lvwRuleData.SelectedItems[0].Text;
+						return lvwRuleData.SelectedItems[0].SubItems[1].Text;
 
 					case FaxRoutingRuleType.practice:
 						return lvwRuleData.SelectedItems[0].SubItems[1].Text; 

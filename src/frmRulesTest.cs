@@ -183,7 +183,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                             searchKey = (string)lvwEnterprise.SelectedItems[0].Name;
                             break;
                         case FaxRoutingRuleType.Practice:
-                            resultBuilder.Append(" Enterprise Id ");
+                            resultBuilder.Append(" Practice Id ");
                             // Practice rules are tested against "enterpriseId,practiceId", so both
                             // an enterprise and a practice must be selected.
                             searchKey = (string)lvwEnterprise.SelectedItems[0].Name + "," + (string)lvwPractice.SelectedItems[0].Name;
