@@ -425,9 +425,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 
             FaxRoutingRuleType ruleType = (FaxRoutingRuleType)Enum.Parse(typeof(FaxRoutingRuleType), item.SubItems[1].Text, true);
             FaxRoutingRule rule = GetRoutingRule(ruleType);
-            // This reads the Name of sub-item 0, which is the same as the item's Name, so it holds
-            // the RuleId.
-            rule.RuleId = item.SubItems[0].Name;
+            // The item's Name holds the RuleId.
+            rule.RuleId = item.Name;
             rule.Queue = m_faxQueue;
             rule.RuleType = ruleType;
             rule.RuleData = item.SubItems[2].Tag.ToString();

@@ -43,8 +43,12 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
                 "INSERT INTO fax_result VALUES ('F1', 'Dr. Adams', 'Adams Clinic', '5551234', 'Referral', 'D100', 'P200', 'Sent')");
         }
 
+        private static readonly System.Collections.Generic.List<Timer> m_timers = new System.Collections.Generic.List<Timer>();
+
         public virtual void Dispose()
         {
+            m_timers.ForEach(t => t.Dispose());
+            m_timers.Clear();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
                 f.Dispose();
@@ -130,6 +134,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         private static void WhenShown(Func<Form, bool> match, Action<Form> act)
         {
             Timer timer = new Timer();
+            m_timers.Add(timer);
             timer.Interval = 200;
             timer.Tick += delegate
             {

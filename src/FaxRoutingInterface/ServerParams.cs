@@ -49,7 +49,7 @@ namespace GalraNo.Faxing.FaxRoutingInterface
                 doc.Load(Filename);
                 root = doc.DocumentElement;
             }
-            m_logLevel = (LogLevel)Enum.Parse(typeof(LogLevel), Read(root, "LogLevel", "MODINFO"), true);
+            m_logLevel = (LogLevel)Enum.Parse(typeof(LogLevel), Read(root, "LogLevel", "MODINFO"));
             m_logFileSize = int.Parse(Read(root, "LogFileSize", "1024"), CultureInfo.InvariantCulture);
             m_httpPort = int.Parse(Read(root, "HttpPort", "8085"), CultureInfo.InvariantCulture);
             m_smtpServer = Read(root, "SmtpServer", "localhost");
