@@ -119,7 +119,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         }
 
         [Fact]
-        public void DoubleClickShowsFaxDetails()
+        public void HoverAndDoubleClickShowFaxDetails()
         {
             FaxQueue queue = NewQueue("Q1");
             File.WriteAllText(queue.FolderPath + "F1.FMI", "DocType=Referral\n");
@@ -137,6 +137,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             Assert.Contains("To Company = Adams Clinic\n", details);
             Assert.Contains("Person ID = P200\nFax Status = Sent\nFrom Name = Sender\n", details);
             Assert.Contains("Queue Folder = /in/" + TestDsn, details);
+            Call(main, "listView1_ItemMouseHover", list, new ListViewItemMouseHoverEventArgs(list.Items[0]));
+            Assert.Equal(details, list.Items[0].ToolTipText);
         }
 
         [Fact]
