@@ -545,7 +545,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 {
                     m_faxQueue.DataSource = cmbDataSource.SelectedItem.ToString();
                 }
-                base.Dispose(true);
+                Hide();
             }
             catch( Exception _ex )
             {

@@ -218,6 +218,12 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 upgAuto.IsUpgradeAvailable(true);
 
                 Application.Exit();
+                // Under Mono, Application.Exit from inside this dialog's loop leaves the start-up
+                // loop waiting forever for a quit message it cannot get; end the process here.
+                if (Type.GetType("Mono.Runtime") != null)
+                {
+                    Environment.Exit(0);
+                }
             }
         }
 

@@ -1314,6 +1314,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
       if (nY < 0 || nY > Screen.PrimaryScreen.WorkingArea.Height - 10)
       { nY = 1; }
 
+      // Mono centres a CenterScreen form after Load; Manual keeps the saved place (as on Windows).
+      StartPosition = FormStartPosition.Manual;
       Location = new Point(nX, nY);
 
       int nWidth = (int)regSubKey.GetValue("Size.Width", 780);

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -61,6 +62,36 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             WorkingFolders.Initialize(true);
             Assert.Equal(q.FolderPath, WorkingFolders.FaxQueues.Single().FolderPath);
             Assert.Equal("faxrouting", WorkingFolders.FaxQueues.Single().LoginName);
+        }
+
+        [Fact]
+        public void EditRulesAfterChangeSavesQueueThenShowsItsRules()
+        {
+            FaxQueue q = NewQueue("Q1");
+            FrmWorkingFolders folders = new FrmWorkingFolders();
+            folders.Show();
+            string rulesQueue = null;
+            WhenShown<FrmFaxFolder>(folder =>
+            {
+                Get<TextBox>(folder, "txtFaxFolder").Text = q.FolderPath;
+                Get<TextBox>(folder, "txtDefaultDestinationFolder").Text = q.DefaultTargetPath;
+                Get<TextBox>(folder, "txtLoginName").Text = "faxrouting";
+                Get<TextBox>(folder, "txtPassword").Text = "faxrouting";
+                Get<ComboBox>(folder, "cmbDataSource").SelectedItem = TestDsn;
+                WhenShown<frmRulesListDialog>(list =>
+                {
+                    rulesQueue = list.Queue.DataSource;
+                    Get<Button>(list, "cmdClose").PerformClick();
+                });
+                Get<Button>(folder, "cmdEditRules").PerformClick();
+            });
+
+            Get<Button>(folders, "btnAddFolder").PerformClick();
+            Assert.Equal(TestDsn, rulesQueue);
+            Assert.Equal(q.FolderPath, Get<ListView>(folders, "lvwFaxFolders").Items[0].Text);
+            Get<Button>(folders, "btnOK").PerformClick();
+            WorkingFolders.Initialize(true);
+            Assert.Equal(q.FolderPath, WorkingFolders.FaxQueues.Single().FolderPath);
         }
 
         private static FaxQueue SavedQueueWithRules(params string[] typeAndData)
@@ -181,6 +212,56 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         }
     }
 
+    public class UpdateExitTests : TestBase
+    {
+        /// <summary>Runs xdotool on the tests' display and waits for it.</summary>
+        private static void Xdo(string args)
+        {
+            Process xdo = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.True(xdo.WaitForExit(60000), "xdotool " + args);
+            Thread.Sleep(1000);
+        }
+
+        [Fact]
+        public void UpdateInstallsFilesThenProgramEndsWithLayoutSaved()
+        {
+            string installed = AppParams.AppDir + "NewTool.dll";
+            string layout = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
+                ".mono/registry/CurrentUser/software/galrano/emr/faxrouting/gui/mainform/values.xml");
+            try
+            {
+                using (UpdateServer server = new UpdateServer("<Manifest><File Name=\"NewTool.dll\" Version=\"1.0\" Size=\"10\" /></Manifest>"))
+                {
+                    ProcessStartInfo start = new ProcessStartInfo("mono", "GalraNo.Faxing.FaxRoutingSvcManager.exe");
+                    start.UseShellExecute = false;
+                    start.WorkingDirectory = AppParams.AppDir;
+                    start.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + server.Port;
+                    using (Process program = Process.Start(start))
+                    {
+                        Xdo("search --sync --name \"GalraNo Fax Routing Service Manager\"");
+                        Xdo("key alt+h");
+                        Xdo("key u");
+                        Xdo("search --sync --name \"Check For Updates\"");
+                        Thread.Sleep(3000);
+                        Xdo("key alt+u");
+                        bool ended = program.WaitForExit(60000);
+                        if (!ended)
+                        {
+                            program.Kill();
+                        }
+                        Assert.True(ended);
+                    }
+                }
+                Assert.Equal("content of NewTool.dll", File.ReadAllText(installed));
+                Assert.Contains("Location.X", File.ReadAllText(layout));
+            }
+            finally
+            {
+                File.Delete(installed);
+            }
+        }
+    }
+
     /// <summary>
     /// The test's own update server: the program's web requests go to it as their proxy, and it
     /// answers the manifest for FaxRoutingManifest.xml and "content of NAME" for any other file.
@@ -190,9 +271,12 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         private readonly HttpListener m_listener = new HttpListener();
         private readonly IWebProxy m_oldProxy = WebRequest.DefaultWebProxy;
 
+        /// <summary>The port it listens on, for a program started as its own process.</summary>
+        public readonly int Port = new Random().Next(20000, 40000);
+
         public UpdateServer(string manifest)
         {
-            int port = new Random().Next(20000, 40000);
+            int port = Port;
             m_listener.Prefixes.Add("http://*:" + port + "/");
             m_listener.Start();
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);

@@ -67,6 +67,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             frmFaxRoutingSvcManager main = StartMain();
             Get<ColumnHeader>(main, "colToName").Width = 123;
             main.Size = new System.Drawing.Size(700, 450);
+            main.Location = new System.Drawing.Point(30, 40);
             Call(main, "menuDisplayLogHist_Click", null, EventArgs.Empty);
             Call(main, "menuLogCode_Click", null, EventArgs.Empty);
             Call(main, "menuExit_Click", null, EventArgs.Empty);
@@ -74,6 +75,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             frmFaxRoutingSvcManager next = StartMain();
             Assert.Equal(123, Get<ColumnHeader>(next, "colToName").Width);
             Assert.Equal(new System.Drawing.Size(700, 450), next.Size);
+            Assert.Equal(new System.Drawing.Point(30, 40), next.Location);
             Assert.True(Get<ToolBarButton>(next, "tbbShowSvcInfo").Pushed);
             Assert.False(Get<SplitContainer>(next, "spcMainForm").Panel2Collapsed);
             Assert.Equal(!Get<MenuItem>(main, "menuLogTimestamp").Checked, !Get<MenuItem>(next, "menuLogTimestamp").Checked);
