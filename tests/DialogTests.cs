@@ -214,11 +214,21 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
 
     public class UpdateExitTests : TestBase
     {
-        /// <summary>Runs xdotool on the tests' display and waits for it.</summary>
+        /// <summary>A display of the program's own, so that no window of the tests takes its clicks.</summary>
+        private static readonly string Display = ":" + new Random().Next(200, 400);
+
+        /// <summary>Runs xdotool on the program's display and waits for it.</summary>
         private static void Xdo(string args)
         {
-            Process xdo = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true });
-            Assert.True(xdo.WaitForExit(60000), "xdotool " + args);
+            ProcessStartInfo start = new ProcessStartInfo("xdotool", args) { UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["DISPLAY"] = Display;
+            Process xdo = Process.Start(start);
+            bool done = xdo.WaitForExit(60000);
+            if (!done)
+            {
+                xdo.Kill();
+            }
+            Assert.True(done, "xdotool " + args);
             Thread.Sleep(1000);
         }
 
@@ -228,6 +238,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             string installed = AppParams.AppDir + "NewTool.dll";
             string layout = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal),
                 ".mono/registry/CurrentUser/software/galrano/emr/faxrouting/gui/mainform/values.xml");
+            Process xvfb = Process.Start("Xvfb", Display + " -screen 0 1280x1024x24");
+            Thread.Sleep(1000);
             try
             {
                 using (UpdateServer server = new UpdateServer("<Manifest><File Name=\"NewTool.dll\" Version=\"1.0\" Size=\"10\" /></Manifest>"))
@@ -235,21 +247,24 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
                     ProcessStartInfo start = new ProcessStartInfo("mono", "GalraNo.Faxing.FaxRoutingSvcManager.exe");
                     start.UseShellExecute = false;
                     start.WorkingDirectory = AppParams.AppDir;
+                    start.EnvironmentVariables["DISPLAY"] = Display;
                     start.EnvironmentVariables["http_proxy"] = "http://127.0.0.1:" + server.Port;
-                    using (Process program = Process.Start(start))
+                    Process program = Process.Start(start);
+                    try
                     {
-                        Xdo("search --sync --name \"GalraNo Fax Routing Service Manager\"");
-                        Xdo("key alt+h");
-                        Xdo("key u");
-                        Xdo("search --sync --name \"Check For Updates\"");
+                        // Help, then Check for updates, then Update, clicked where they are drawn.
+                        Xdo("search --sync --onlyvisible --name \"GalraNo Fax Routing Service Manager\" mousemove --window %1 192 10 click 1");
+                        Xdo("mousemove_relative 50 39 click 1");
                         Thread.Sleep(3000);
-                        Xdo("key alt+u");
-                        bool ended = program.WaitForExit(60000);
-                        if (!ended)
+                        Xdo("search --sync --onlyvisible --name \"Check For Updates\" mousemove --window %1 398 240 click 1");
+                        Assert.True(program.WaitForExit(60000));
+                    }
+                    finally
+                    {
+                        if (!program.HasExited)
                         {
                             program.Kill();
                         }
-                        Assert.True(ended);
                     }
                 }
                 Assert.Equal("content of NewTool.dll", File.ReadAllText(installed));
@@ -257,6 +272,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             }
             finally
             {
+                xvfb.Kill();
                 File.Delete(installed);
             }
         }

@@ -51,6 +51,13 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             m_timers.Clear();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
+                // The main window's file watchers are not among its components: left running, their
+                // threads see later tests' files and are aborted at Mono's shutdown.
+                if (f is frmFaxRoutingSvcManager)
+                {
+                    Get<FileSystemWatcher>(f, "faxDBFileWatcher").Dispose();
+                    Get<FileSystemWatcher>(f, "logFileWatcher").Dispose();
+                }
                 f.Dispose();
             }
         }
