@@ -51,8 +51,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             m_timers.Clear();
             foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
             {
-                // The main window's file watchers are not among its components: left running, their
-                // threads see later tests' files and are aborted at Mono's shutdown.
+                // The main window's file watchers are not among its components: left running, they
+                // would go on watching the files of later tests.
                 if (f is frmFaxRoutingSvcManager)
                 {
                     Get<FileSystemWatcher>(f, "faxDBFileWatcher").Dispose();
