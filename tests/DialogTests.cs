@@ -35,6 +35,16 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             Assert.Equal("mail.example", ServerParams.SmtpServer);
         }
 
+        /// <summary>Types the queue's folders, data source and login into the queue dialog.</summary>
+        private static void FillQueueDialog(FrmFaxFolder folder, FaxQueue q)
+        {
+            Get<TextBox>(folder, "txtFaxFolder").Text = q.FolderPath;
+            Get<TextBox>(folder, "txtDefaultDestinationFolder").Text = q.DefaultTargetPath;
+            Get<TextBox>(folder, "txtLoginName").Text = "faxrouting";
+            Get<TextBox>(folder, "txtPassword").Text = "faxrouting";
+            Get<ComboBox>(folder, "cmbDataSource").SelectedItem = TestDsn;
+        }
+
         [Fact]
         public void AddFolderSavesQueueAndListsItInFaxQueueMenu()
         {
@@ -44,11 +54,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             {
                 WhenShown<FrmFaxFolder>(folder =>
                 {
-                    Get<TextBox>(folder, "txtFaxFolder").Text = q.FolderPath;
-                    Get<TextBox>(folder, "txtDefaultDestinationFolder").Text = q.DefaultTargetPath;
-                    Get<TextBox>(folder, "txtLoginName").Text = "faxrouting";
-                    Get<TextBox>(folder, "txtPassword").Text = "faxrouting";
-                    Get<ComboBox>(folder, "cmbDataSource").SelectedItem = TestDsn;
+                    FillQueueDialog(folder, q);
                     Get<Button>(folder, "btnOK").PerformClick();
                 });
                 Get<Button>(folders, "btnAddFolder").PerformClick();
@@ -73,11 +79,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             string rulesQueue = null;
             WhenShown<FrmFaxFolder>(folder =>
             {
-                Get<TextBox>(folder, "txtFaxFolder").Text = q.FolderPath;
-                Get<TextBox>(folder, "txtDefaultDestinationFolder").Text = q.DefaultTargetPath;
-                Get<TextBox>(folder, "txtLoginName").Text = "faxrouting";
-                Get<TextBox>(folder, "txtPassword").Text = "faxrouting";
-                Get<ComboBox>(folder, "cmbDataSource").SelectedItem = TestDsn;
+                FillQueueDialog(folder, q);
                 WhenShown<frmRulesListDialog>(list =>
                 {
                     rulesQueue = list.Queue.DataSource;
@@ -292,10 +294,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
 
         public UpdateServer(string manifest)
         {
-            int port = Port;
-            m_listener.Prefixes.Add("http://*:" + port + "/");
+            m_listener.Prefixes.Add("http://*:" + Port + "/");
             m_listener.Start();
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Port);
             new Thread(() =>
             {
                 while (m_listener.IsListening)
