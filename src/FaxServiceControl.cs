@@ -143,6 +143,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         {
             get
             {
+                _svcCtrl.Refresh();
                 return (_svcCtrl.Status == ServiceControllerStatus.Running);
             }
 
@@ -152,6 +153,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         {
             get
             {
+                _svcCtrl.Refresh();
                 return (_svcCtrl.Status == ServiceControllerStatus.Stopped);
             }
         }
@@ -190,11 +192,13 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 
             try
             {
-                RegistryKey mykey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + _SvcName);
-                object obrc = mykey.GetValue("Start");
-                // The registry stores Start as a number, and Enum.Parse maps a numeric string to
-                // the enum member of that value, e.g. "2" to Automatic.
-                ret = (System.ServiceProcess.ServiceStartMode)System.Enum.Parse(typeof(System.ServiceProcess.ServiceStartMode), obrc.ToString());
+                using (RegistryKey mykey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + _SvcName))
+                {
+                    object obrc = mykey.GetValue("Start");
+                    // The registry stores Start as a number, and Enum.Parse maps a numeric string to
+                    // the enum member of that value, e.g. "2" to Automatic.
+                    ret = (System.ServiceProcess.ServiceStartMode)System.Enum.Parse(typeof(System.ServiceProcess.ServiceStartMode), obrc.ToString());
+                }
             }
             catch
             {

@@ -458,6 +458,11 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             if ( m_dataChanged == true )
             {
                 this.btnOK_Click(sender, e) ;
+                // The rules are not opened for settings that were not saved.
+                if ( m_dataChanged == true )
+                {
+                    return;
+                }
             }
             // Show the edit rules form
             frmRulesListDialog f = new frmRulesListDialog();

@@ -36,6 +36,11 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 		/// WorkingFolders only on OK, so Cancel leaves the stored queues as they were.
 		/// </summary>
 		private ArrayList m_queueList = new ArrayList();
+		
+		/// <summary>
+		/// Queues deleted from the working copy; their routing rules are deleted on OK.
+		/// </summary>
+		private ArrayList m_deletedQueues = new ArrayList();
 
 		public FrmWorkingFolders()
 		{
@@ -113,6 +118,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			this.txtAppDataFolder.Name = "txtAppDataFolder";
 			this.txtAppDataFolder.Size = new System.Drawing.Size(288, 20);
 			this.txtAppDataFolder.TabIndex = 1;
+			this.txtAppDataFolder.TextChanged += new System.EventHandler(this.txtAppDataFolder_TextChanged);
 			// 
 			// lvwFaxFolders
 			// 
@@ -247,6 +253,17 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 		}
 
 		/// <summary>
+		/// A path typed by the user, not one set by the code, enables OK.
+		/// </summary>
+		private void txtAppDataFolder_TextChanged(object sender, System.EventArgs e)
+		{
+			if (txtAppDataFolder.Modified)
+			{
+				btnOK.Enabled = true;
+			}
+		}
+
+		/// <summary>
 		/// Rebuilds the stored queue list from scratch: it is resized to the working count, then
 		/// each queue is written at its position 0, 1, 2 and so on, and the file is saved.
 		/// </summary>
@@ -262,6 +279,17 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			}
 			
 			WorkingFolders.SaveFile();
+			
+			// remove all routing rules of the deleted queues ...
+			foreach(FaxQueue q in m_deletedQueues)
+			{
+				foreach(FaxRoutingRule r in q.FaxRoutingRules)
+				{
+					((FaxRoutingRuleTable)FaxRoutingRuleDB.Instance).DeleteRow(r.RuleId);
+				}
+				
+				FaxRoutingRuleDB.Instance.SaveData();
+			}
 		}
 
 		private void btnAddFolder_Click(object sender, System.EventArgs e)
@@ -274,6 +302,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 				RefreshListView();
 				btnOK.Enabled = true;
 			}
+			frm.Dispose();
 		}
 		
 		/// <summary>
@@ -301,6 +330,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			{
 				lvwFaxFolders.Select();
 			}
+			frm.Dispose();
 		}
 
 		private void btnEditFolder_Click(object sender, System.EventArgs e)
@@ -314,8 +344,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 		}
 		
 		/// <summary>
-		/// Routing rules are deleted and saved to the rule store at once, before OK is pressed, so
-		/// cancelling the dialog does not bring them back.
+		/// The queue's routing rules are deleted only on OK, so cancelling the dialog keeps them.
 		/// </summary>
 		private void DeleteSelectedItem()
 		{
@@ -325,13 +354,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			int index = lvwFaxFolders.SelectedIndices[0];
 			FaxQueue q = (FaxQueue)m_queueList[index];
 			
-			// remove all routing rules in question ...
-			foreach(FaxRoutingRule r in q.FaxRoutingRules)
-			{
-				((FaxRoutingRuleTable)FaxRoutingRuleDB.Instance).DeleteRow(r.RuleId);
-			}
-			
-			FaxRoutingRuleDB.Instance.SaveData();
+			m_deletedQueues.Add(q);
 			
 			q = null;
 			// The queue is removed from both the list and the view at the same index to keep rows

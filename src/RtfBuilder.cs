@@ -57,8 +57,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 // The space ends the \cfN control word so the text is not read as part of it.
                 dest.Append(@" ");
             }
-            // Backslashes are doubled so log text is not taken as RTF control words.
-            dest.Append(rawLine.Replace(@"\", @"\\") + @"\par ");
+            // Backslashes are doubled and braces escaped so log text is not taken as RTF control
+            // words or groups.
+            dest.Append(rawLine.Replace(@"\", @"\\").Replace("{", @"\{").Replace("}", @"\}") + @"\par ");
         }
 
         static public void LoggedActivities(StringBuilder source, StringBuilder dest, bool fTimeStamp, bool fLogCode, FaxUtilities.LogLevel level)
@@ -75,8 +76,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 if (line != string.Empty)
                 {
                     // A line starting with a digit is taken as 24 characters of timestamp, 6 of
-                    // log code, then data from position 30. Such lines must be at least 24 long
-                    // when fTimeStamp is set and 30 when fLogCode is set, or Substring throws.
+                    // log code, then data from position 30; a shorter line is padded with spaces.
                     bool fFirstPosNumeric = Char.IsDigit(line, 0);
                     string prefmtLine = line;
                     string strTimeStamp = String.Empty;
@@ -87,11 +87,11 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                         //prefix
                         if (fTimeStamp)
                         {
-                            strTimeStamp = prefmtLine.Substring(0, 24);
+                            strTimeStamp = prefmtLine.PadRight(24).Substring(0, 24);
                         }
                         if (fLogCode)
                         {
-                            strLogCode = prefmtLine.Substring(24, 6);
+                            strLogCode = prefmtLine.PadRight(30).Substring(24, 6);
                         }
                         if (prefmtLine.Length >= 30)
                         {

@@ -985,6 +985,11 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     break;
                 }
             }
+            foreach (ListViewItem item in lvwFaxStatus.Items)
+            {
+                item.Selected = selected.ContainsKey(item.Tag);
+                item.Checked = isChecked.ContainsKey(item.Tag);
+            }
             string cFilter = string.Empty;
             if (m_enCurrentFilter != FaxLVDisplayFilter.All)
             {

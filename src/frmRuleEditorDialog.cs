@@ -387,11 +387,11 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 		{
 			if( !m_loadingControls )
 			{
-				// OK needs a rule type, plus either a list selection or non-empty text in the
-				// visible box. The destination folder must also exist on disk.
+				// OK needs a rule type, plus either a selection in the visible list or non-empty
+				// text in the visible box. The destination folder must also exist on disk.
 				if( ( cboRuleType.SelectedIndex >= 0 )
 					&&
-					( ( lvwRuleData.SelectedItems.Count > 0 )
+					( ( ( lvwRuleData.Visible ) && ( lvwRuleData.SelectedItems.Count > 0 ) )
 					|| 
 					( ( txtRuleData.Visible ) && ( txtRuleData.Text.Length > 0 ) ) ) 
 					&&

@@ -277,6 +277,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             catch (Exception ex)
             {
                 Logger.Error(MethodBase.GetCurrentMethod(), ex.Message);
+                MessageBox.Show(ex.Message, frmFaxRoutingSvcManager.AppName);
             }
         }
 
@@ -445,6 +446,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 FaxRoutingRuleDB.Instance.UpdateAndSave(rule);
                 m_faxQueue.LoadRules();
             }
+            dialog.Dispose();
         }
 
         private void cmdNew_Click(object sender, System.EventArgs e)
@@ -482,6 +484,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 FaxRoutingRuleDB.Instance.UpdateAndSave(rule);
                 m_faxQueue.LoadRules();
             }
+            dialog.Dispose();
 
             SetUserControls();
         }
@@ -517,6 +520,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             frmRulesTest dialog = new frmRulesTest();
             dialog.Queue = m_faxQueue;
             dialog.ShowDialog();
+            dialog.Dispose();
             dialog = null;
         }
 	}

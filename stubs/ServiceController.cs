@@ -3,7 +3,8 @@
 // there). It keeps the service's state under its registry key
 // HKLM\SYSTEM\CurrentControlSet\Services\<name>: Start (2 Automatic, 3 Manual, 4 Disabled), which
 // FaxSvcControl.GetSvcStartMode reads, and Status (a ServiceControllerStatus number). No service
-// process runs: Start and Stop only change Status.
+// process runs: Start and Stop only change Status. As the real controller does, Status is read once
+// and kept until Refresh or WaitForStatus.
 using System;
 using System.ServiceProcess;
 using Microsoft.Win32;
@@ -16,6 +17,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
     public class ServiceController
     {
         private readonly string m_keyName;
+        private ServiceControllerStatus? m_status;
 
         /// <summary>
         /// The controller of serviceName; its key is made at first use, Manual and stopped.
@@ -37,17 +39,29 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         }
 
         /// <summary>
-        /// The service's state as recorded.
+        /// The service's state as recorded when it was first read after the last Refresh.
         /// </summary>
         public ServiceControllerStatus Status
         {
             get
             {
-                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(m_keyName))
+                if (m_status == null)
                 {
-                    return (ServiceControllerStatus)Convert.ToInt32(key.GetValue("Status"));
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(m_keyName))
+                    {
+                        m_status = (ServiceControllerStatus)Convert.ToInt32(key.GetValue("Status"));
+                    }
                 }
+                return m_status.Value;
             }
+        }
+
+        /// <summary>
+        /// Drops the kept state, so that Status reads it again.
+        /// </summary>
+        public void Refresh()
+        {
+            m_status = null;
         }
 
         /// <summary>
@@ -83,6 +97,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         public void WaitForStatus(ServiceControllerStatus status, TimeSpan timeout)
         {
             DateTime end = DateTime.Now + timeout;
+            Refresh();
             while (Status != status)
             {
                 if (DateTime.Now >= end)
@@ -90,6 +105,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     throw new System.ServiceProcess.TimeoutException("The service did not reach " + status + " in " + timeout);
                 }
                 System.Threading.Thread.Sleep(100);
+                Refresh();
             }
         }
     }

@@ -120,6 +120,29 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         }
 
         [Fact]
+        public void DeleteFolderDeletesItsRulesOnlyOnOk()
+        {
+            FaxQueue q = SavedQueueWithRules("LocationID", "L1");
+            WorkingFolders.ResetFaxQueues(1);
+            WorkingFolders.SetFaxQueue(0, q);
+            WorkingFolders.SaveFile();
+            foreach (string button in new[] { "btnCancel", "btnOK" })
+            {
+                FrmWorkingFolders folders = new FrmWorkingFolders();
+                WhenShown<FrmWorkingFolders>(dialog =>
+                {
+                    Get<ListView>(dialog, "lvwFaxFolders").Items[0].Selected = true;
+                    AnswerMessageBox(DialogResult.Yes);
+                    Get<Button>(dialog, "btnDelFolder").PerformClick();
+                    Get<Button>(dialog, button).PerformClick();
+                });
+                folders.ShowDialog();
+                FaxRoutingRuleDB.Instance.LoadData();
+                Assert.Equal(button == "btnOK" ? 0 : 1, FaxRoutingRuleDB.Instance.GetRowsByQueue(TestDsn).Length);
+            }
+        }
+
+        [Fact]
         public void RulesListAddsRuleWithNameAndRemoveRenumbers()
         {
             FaxQueue q = SavedQueueWithRules("LocationID", "L1", "FaxMask", "555+");

@@ -88,7 +88,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             File.WriteAllLines(WorkingFolders.FaxLogFolder + "GalraNo.Faxing.FaxRouting.log", new[] {
                 "2026-12-14 10:00:00.000 *ERR* an error", "2026-12-14 10:00:01.000 *KEY* a key event",
                 "2026-12-14 10:00:02.000 *INT* an internal step", "2026-12-14 10:00:03.000 *DBG* a debug note",
-                "2026-12-14 10:00:04.000 *LOG* a log entry", "undated continuation" });
+                "2026-12-14 10:00:04.000 *LOG* a log {entry}", "12 short", "undated continuation" });
             frmFaxRoutingSvcManager main = StartMain();
             Call(main, "menuDisplayLogHist_Click", null, EventArgs.Empty);
             RichTextBox pane = Get<RichTextBox>(main, "textStatus");
@@ -98,12 +98,15 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
                 return string.Join("|", pane.Text.Split('\n').Where(l => l.Length > 0).Select(l => l.Trim().Split(' ').Last()));
             };
 
-            Assert.Equal("error|entry", show("menuLogLevelErrorsOnly_Click"));
+            Assert.Equal("error|{entry}", show("menuLogLevelErrorsOnly_Click"));
             Assert.Equal(LogLevel.ERROR, ServerParams.LogLevel);
-            Assert.Equal("error|event|entry", show("menuLogLevelKeyEvents_Click"));
-            Assert.Equal("error|event|step|entry", show("menuLogLevelEverything_Click"));
-            Assert.Equal("error|event|step|note|entry|continuation", show("menuLogLevelDebug_Click"));
+            Assert.Equal("error|event|{entry}", show("menuLogLevelKeyEvents_Click"));
+            Assert.Equal("error|event|step|{entry}", show("menuLogLevelEverything_Click"));
+            Assert.Equal("error|event|step|note|{entry}|continuation", show("menuLogLevelDebug_Click"));
             Assert.Equal(LogLevel.DEBUG, ServerParams.LogLevel);
+            // The log code of each line is shown, the short line "12 short" too.
+            Call(main, "menuLogCode_Click", null, EventArgs.Empty);
+            Assert.Contains("*ERR* an error", pane.Text);
         }
 
         [Fact]

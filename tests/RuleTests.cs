@@ -83,6 +83,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             Assert.True(control.IsRunning);
             Assert.True(control.StopSvc());
             Assert.True(control.IsStopped);
+            // A change made elsewhere is seen by a controller that has already read the state.
+            Assert.True(new FaxSvcControl().StartSvc());
+            Assert.True(control.IsRunning);
         }
 
         [Fact]
