@@ -278,6 +278,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             {
                 Logger.Error(MethodBase.GetCurrentMethod(), ex.Message);
                 MessageBox.Show(ex.Message, frmFaxRoutingSvcManager.AppName);
+                SetUserControls();
             }
         }
 
