@@ -63,8 +63,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 for (int i = 0; i < table.Count; i++)
                 {
                     SmartRow enterpriseRow = table[i];
-                    System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(((object)enterpriseRow["enterprise_name"]).ToString());
-                    item.Name = ((object)enterpriseRow["enterprise_id"]).ToString();
+                    System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(enterpriseRow["enterprise_name"].ToString());
+                    item.Name = enterpriseRow["enterprise_id"].ToString();
                     this.lvwEnterprise.Items.Add(item);
                 }
                 lvwEnterprise.EndUpdate();
@@ -84,8 +84,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 for (int i = 0; i < table.Count; i++)
                 {
                     SmartRow locationRow = table[i];
-                    System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(((object)locationRow["location_name"]).ToString());
-                    item.Name = ((object)locationRow["location_id"]).ToString();
+                    System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(locationRow["location_name"].ToString());
+                    item.Name = locationRow["location_id"].ToString();
                     this.lvwLocation.Items.Add(item);
                 }
                 lvwLocation.EndUpdate();
@@ -114,13 +114,13 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         {
             lvwPractice.BeginUpdate();
             lvwPractice.Items.Clear();
-            SmartDataTable table = Queue.GetAllPractices((string)lvwEnterprise.SelectedItems[0].Name);
+            SmartDataTable table = Queue.GetAllPractices(lvwEnterprise.SelectedItems[0].Name);
             for (int i = 0; i < table.Count; i++)
             {
                 SmartRow practiceRow = table[i];
-                System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(((object)practiceRow["practice_name"]).ToString());
-                item.Name = ((object)practiceRow["practice_id"]).ToString();
-                item.Tag = ((object)practiceRow["enterprise_id"]).ToString();
+                System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem(practiceRow["practice_name"].ToString());
+                item.Name = practiceRow["practice_id"].ToString();
+                item.Tag = practiceRow["enterprise_id"].ToString();
                 this.lvwPractice.Items.Add(item);
             }
             lvwPractice.EndUpdate();
@@ -163,7 +163,6 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         }
         private void cmdOK_Click(object sender, System.EventArgs e)
         {
-            string defaultPath = Queue.DefaultTargetPath;
             int lastMatchWeight = 0;
             int ruleIndex = 0;
             // searchKey is not reset per rule, so a rule type with no case here is tested with the
@@ -180,17 +179,17 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     {
                         case FaxRoutingRuleType.Enterprise:
                             resultBuilder.Append(" Enterprise Id ");
-                            searchKey = (string)lvwEnterprise.SelectedItems[0].Name;
+                            searchKey = lvwEnterprise.SelectedItems[0].Name;
                             break;
                         case FaxRoutingRuleType.Practice:
                             resultBuilder.Append(" Practice Id ");
                             // Practice rules are tested against "enterpriseId,practiceId", so both
                             // an enterprise and a practice must be selected.
-                            searchKey = (string)lvwEnterprise.SelectedItems[0].Name + "," + (string)lvwPractice.SelectedItems[0].Name;
+                            searchKey = lvwEnterprise.SelectedItems[0].Name + "," + lvwPractice.SelectedItems[0].Name;
                             break;
                         case FaxRoutingRuleType.Location:
                             resultBuilder.Append(" Location Id ");
-                            searchKey = (string)lvwLocation.SelectedItems[0].Name;
+                            searchKey = lvwLocation.SelectedItems[0].Name;
                             break;
                         case FaxRoutingRuleType.FaxMask:
                             resultBuilder.Append(" Fax Mask ");
@@ -204,7 +203,6 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     // cannot win.
                     if (rule.RuleWeight > lastMatchWeight && rule.Evaluate(searchKey) == true)
                     {
-                        string targetPath = rule.DestinationFolder;
                         lastMatchWeight = rule.RuleWeight;
                         resultBuilder.Append(" Match at weight " + lastMatchWeight.ToString());
                     }
