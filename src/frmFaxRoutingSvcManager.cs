@@ -589,8 +589,8 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             this.lvwFaxStatus.TabIndex = 2;
             this.lvwFaxStatus.UseCompatibleStateImageBehavior = false;
             this.lvwFaxStatus.View = System.Windows.Forms.View.Details;
-            this.lvwFaxStatus.ItemMouseHover += new ListViewItemMouseHoverEventHandler(listView1_ItemMouseHover);
-            this.lvwFaxStatus.ColumnClick += new ColumnClickEventHandler(listView1_ColumnClick);
+            this.lvwFaxStatus.ItemMouseHover += new ListViewItemMouseHoverEventHandler(lvwFaxStatus_ItemMouseHover);
+            this.lvwFaxStatus.ColumnClick += new ColumnClickEventHandler(lvwFaxStatus_ColumnClick);
             this.lvwFaxStatus.DoubleClick += new EventHandler(menuFaxDetails_Click);
             // 
             // colJobNo
@@ -972,7 +972,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 {
                     // ModifiedTime must parse as a date under the current culture. A row that does
                     // not parse throws out of the whole reload.
-                    if (DateTime.Compare(DateTime.Parse(dr["ModifiedTime"].ToString()).Date, (endDate).Date) > 0)
+                    if (DateTime.Compare(DateTime.Parse(dr["ModifiedTime"].ToString()).Date, endDate.Date) > 0)
                     {
                         AddDataToView(dr);
                         QFCount++;
@@ -1007,8 +1007,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         }
         finally
         {
-            ListView lv = lvwFaxStatus;
-            lv.EndUpdate();
+            lvwFaxStatus.EndUpdate();
             Cursor.Current = Cursors.Default;
         }
     }
@@ -1101,7 +1100,6 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 
       // Set up File System watchers
       OnProgressUpdate("Initializing Watchers...");
-      string strLogFile = LogFile.Instance().Filename;
 
       FaxStatusDB.Filename = WorkingFolders.FaxDbsFolder + "FaxStatusDB.xml";
 
@@ -1646,7 +1644,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
       UpdateLogDisplay();
     }
 
-    private void listView1_ItemMouseHover(object sender, ListViewItemMouseHoverEventArgs e)
+    private void lvwFaxStatus_ItemMouseHover(object sender, ListViewItemMouseHoverEventArgs e)
     {
       // Hovering runs a database query per item. A failure, including a row with no Tag, is only
       // written to debug output.
@@ -1677,7 +1675,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
       UpdateStatusDisplay();
     }
 
-    private void listView1_ColumnClick(object sender, ColumnClickEventArgs e)
+    private void lvwFaxStatus_ColumnClick(object sender, ColumnClickEventArgs e)
     {
       // Determine if clicked column is already the column that is being sorted.
       if (lvwFaxStatus.ListViewItemSorter != null && ((ListViewItemComparer)lvwFaxStatus.ListViewItemSorter).Col == e.Column)

@@ -55,9 +55,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
                 new object[] { "F3", "Q", 1, "Cole", "" });
             frmFaxRoutingSvcManager main = StartMain();
 
-            Call(main, "listView1_ColumnClick", Get<ListView>(main, "lvwFaxStatus"), new ColumnClickEventArgs(6));
+            Call(main, "lvwFaxStatus_ColumnClick", Get<ListView>(main, "lvwFaxStatus"), new ColumnClickEventArgs(6));
             Assert.Equal(new[] { "Adams", "Baker", "Cole" }, Rows(main, 6));
-            Call(main, "listView1_ColumnClick", Get<ListView>(main, "lvwFaxStatus"), new ColumnClickEventArgs(6));
+            Call(main, "lvwFaxStatus_ColumnClick", Get<ListView>(main, "lvwFaxStatus"), new ColumnClickEventArgs(6));
             Assert.Equal(new[] { "Cole", "Baker", "Adams" }, Rows(main, 6));
         }
 
@@ -142,7 +142,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             Assert.Contains("To Company = Adams Clinic\n", details);
             Assert.Contains("Person ID = P200\nFax Status = Sent\nFrom Name = Sender\n", details);
             Assert.Contains("Queue Folder = /in/" + TestDsn, details);
-            Call(main, "listView1_ItemMouseHover", list, new ListViewItemMouseHoverEventArgs(list.Items[0]));
+            Call(main, "lvwFaxStatus_ItemMouseHover", list, new ListViewItemMouseHoverEventArgs(list.Items[0]));
             Assert.Equal(details, list.Items[0].ToolTipText);
         }
 
