@@ -181,7 +181,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Rule Editor Dialog";
-            this.Load += new System.EventHandler(this.frmRuleEditorDialog_Load);
+            this.Load += new System.EventHandler(this.frmRulesListDialog_Load);
             this.ResumeLayout(false);
 
 		}
@@ -201,7 +201,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         /// The Queue property must be set before the form is shown, since m_faxQueue is read
         /// directly.
         /// </summary>
-        private void frmRuleEditorDialog_Load(object sender, EventArgs e)
+        private void frmRulesListDialog_Load(object sender, EventArgs e)
         {
             try
             {
@@ -263,8 +263,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     }
                     // Sub-item 2 shows a readable name, but its Tag holds the raw RuleData. The
                     // edit handler reads the Tag, not the displayed text, when it builds the rule.
-                    ListViewItem.ListViewSubItem subTagItem = item.SubItems[2];
-                    subTagItem.Tag = row["RuleData"].ToString();
+                    item.SubItems[2].Tag = row["RuleData"].ToString();
                     item.SubItems.Add(row["DestinationFolder"].ToString());
                     // Priority is added as a fifth sub-item that has no column header.
                     item.SubItems.Add(row["Priority"].ToString());
