@@ -98,7 +98,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			this.cmbSvrProps.Name = "cmbSvrProps";
 			this.cmbSvrProps.Size = new System.Drawing.Size(536, 21);
 			this.cmbSvrProps.TabIndex = 0;
-			this.cmbSvrProps.SelectedIndexChanged += new System.EventHandler(this.cmSvrProps_SelectedIndexChanged);
+			this.cmbSvrProps.SelectedIndexChanged += new System.EventHandler(this.cmbSvrProps_SelectedIndexChanged);
 			// 
 			// frmServerConfig
 			// 
@@ -133,8 +133,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 		{
 			cmbSvrProps.Items.Add("Server Scheduler Properties");
 			cmbSvrProps.SelectedIndex = 0;
-			SchedulerProps sp = new SchedulerProps();
-			prpServer.SelectedObject = sp;
+			prpServer.SelectedObject = new SchedulerProps();
 		}
 
 		/// <summary>
@@ -147,13 +146,12 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			Dispose();
 		}
 
-		private void cmSvrProps_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cmbSvrProps_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			switch (cmbSvrProps.SelectedIndex)
 			{
 				case 0:		// Scheduler Config ...
-					SchedulerProps sp = new SchedulerProps();
-					prpServer.SelectedObject = sp;
+					prpServer.SelectedObject = new SchedulerProps();
 					break;       
 			}
 		}
