@@ -16,7 +16,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
     public class FrmFaxFolder : System.Windows.Forms.Form
     {
         private System.Windows.Forms.Button btnOK;
-        private System.Windows.Forms.Button btnCnacel;
+        private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Label lblFolderPath;
         private System.Windows.Forms.Button btnAppDataFolderBrowse;
         private System.Windows.Forms.TextBox txtFaxFolder;
@@ -74,7 +74,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmFaxFolder));
             this.btnOK = new System.Windows.Forms.Button();
-            this.btnCnacel = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
             this.lblFolderPath = new System.Windows.Forms.Label();
             this.txtFaxFolder = new System.Windows.Forms.TextBox();
             this.folderBrowserDlg = new System.Windows.Forms.FolderBrowserDialog();
@@ -101,14 +101,14 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             this.btnOK.Text = "OK";
             this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
             // 
-            // btnCnacel
+            // btnCancel
             // 
-            this.btnCnacel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.btnCnacel.Location = new System.Drawing.Point(233, 196);
-            this.btnCnacel.Name = "btnCnacel";
-            this.btnCnacel.Size = new System.Drawing.Size(68, 24);
-            this.btnCnacel.TabIndex = 14;
-            this.btnCnacel.Text = "Cancel";
+            this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+            this.btnCancel.Location = new System.Drawing.Point(233, 196);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(68, 24);
+            this.btnCancel.TabIndex = 14;
+            this.btnCancel.Text = "Cancel";
             // 
             // lblFolderPath
             // 
@@ -254,7 +254,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             this.Controls.Add(this.cmbDataSource);
             this.Controls.Add(this.btnAppDataFolderBrowse);
             this.Controls.Add(this.lblFolderPath);
-            this.Controls.Add(this.btnCnacel);
+            this.Controls.Add(this.btnCancel);
             this.Controls.Add(this.btnOK);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -398,9 +398,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
         {
             try
             {
-                string sSelectedOption = cmbDataSource.SelectedItem.ToString();
-                GalraNo.Faxing.FaxUtilities.ODBCDSN dsnSelected =
-                    ODBCManager.GetSystemDSN(sSelectedOption);
+                ODBCManager.GetSystemDSN(cmbDataSource.SelectedItem.ToString());
                 m_dbVerified = false;
                 m_dataChanged = true;
                 SetCommandButtons();
