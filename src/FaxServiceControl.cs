@@ -194,10 +194,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             {
                 using (RegistryKey mykey = Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\" + _SvcName))
                 {
-                    object obrc = mykey.GetValue("Start");
                     // The registry stores Start as a number, and Enum.Parse maps a numeric string to
                     // the enum member of that value, e.g. "2" to Automatic.
-                    ret = (System.ServiceProcess.ServiceStartMode)System.Enum.Parse(typeof(System.ServiceProcess.ServiceStartMode), obrc.ToString());
+                    ret = (System.ServiceProcess.ServiceStartMode)System.Enum.Parse(typeof(System.ServiceProcess.ServiceStartMode), mykey.GetValue("Start").ToString());
                 }
             }
             catch

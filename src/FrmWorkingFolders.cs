@@ -285,7 +285,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 			{
 				foreach(FaxRoutingRule r in q.FaxRoutingRules)
 				{
-					((FaxRoutingRuleTable)FaxRoutingRuleDB.Instance).DeleteRow(r.RuleId);
+					FaxRoutingRuleDB.Instance.DeleteRow(r.RuleId);
 				}
 				
 				FaxRoutingRuleDB.Instance.SaveData();

@@ -67,10 +67,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             dest.Append(m_head);
             firstLine = true;
 
-            string s = source.ToString();
             // CRLF yields an empty entry between the two characters; empty entries are skipped
             // below.
-            string[] lines = s.Split(new char[] { '\n', '\r' });
+            string[] lines = source.ToString().Split(new char[] { '\n', '\r' });
             foreach (string line in lines)
             {
                 if (line != string.Empty)
