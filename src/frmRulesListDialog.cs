@@ -224,13 +224,13 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     const string REGEX_SPLIT_COMMA = @",";
                     switch (ruleType)
                     {
-                        case FaxRoutingRuleType.EnterpriseID:
+                        case FaxRoutingRuleType.enterprise:
                         {
                                 ListViewItem.ListViewSubItem subItem = new ListViewItem.ListViewSubItem(item, GetEnterpriseName(row["RuleData"].ToString())); 
                                 item.SubItems.Add(subItem);
                             break;
                         }
-                        case FaxRoutingRuleType.PracticeID:
+                        case FaxRoutingRuleType.practice:
                         {
                             // Practice data is expected as two comma-separated parts, with the
                             // enterprise first and the practice second. Any other count of parts
@@ -248,7 +248,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                             }
                             break;
                         }
-                        case FaxRoutingRuleType.LocationID:
+                        case FaxRoutingRuleType.location:
                         {
                                 ListViewItem.ListViewSubItem subItem = new ListViewItem.ListViewSubItem(item, GetLocationName(row["RuleData"].ToString()));
                                 item.SubItems.Add(subItem);
@@ -451,10 +451,10 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
 
         private void cmdNew_Click(object sender, System.EventArgs e)
         {
-            FaxRoutingRuleType ruleType = FaxRoutingRuleType.EnterpriseID;
+            FaxRoutingRuleType ruleType = FaxRoutingRuleType.enterprise;
             if (lvwRules.Items.Count > 0)
             {
-                // A new rule starts with the type of the last rule in the list, or EnterpriseID
+                // A new rule starts with the type of the last rule in the list, or enterprise
                 // when the list is empty.
                 ruleType = (FaxRoutingRuleType)Enum.Parse(typeof(FaxRoutingRuleType), lvwRules.Items[lvwRules.Items.Count - 1].SubItems[1].Text, true);
             }
@@ -498,13 +498,13 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             FaxRoutingRule rule;
             switch (ruleType)
             {
-                case FaxRoutingRuleType.EnterpriseID:
+                case FaxRoutingRuleType.enterprise:
                     rule = new EnterpriseIDRule();
                     break;
-                case FaxRoutingRuleType.PracticeID:
+                case FaxRoutingRuleType.practice:
                     rule = new PracticeIDRule();
                     break;
-                case FaxRoutingRuleType.LocationID:
+                case FaxRoutingRuleType.location:
                     rule = new LocationIDRule();
                     break;
                 default:

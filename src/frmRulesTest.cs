@@ -33,22 +33,22 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
             // no flag. Queue must be assigned before the form loads.
             foreach (FaxRoutingRule rule in Queue.FaxRoutingRules)
             {
-                if (rule.RuleType == FaxRoutingRuleType.Enterprise)
+                if (rule.RuleType == FaxRoutingRuleType.enterprise)
                 {
                     m_showEnterprise = true;
                     continue;
                 }
-                if (rule.RuleType == FaxRoutingRuleType.Practice)
+                if (rule.RuleType == FaxRoutingRuleType.practice)
                 {
                     m_showPractice = true;
                     continue;
                 }
-                if (rule.RuleType == FaxRoutingRuleType.Location)
+                if (rule.RuleType == FaxRoutingRuleType.location)
                 {
                     m_showLocation = true;
                     continue;
                 }
-                if (rule.RuleType == FaxRoutingRuleType.FaxMask)
+                if (rule.RuleType == FaxRoutingRuleType.regex)
                 {
                     m_showFaxNumber = true;
                     continue;
@@ -177,21 +177,21 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                 {
                     switch (rule.RuleType)
                     {
-                        case FaxRoutingRuleType.Enterprise:
+                        case FaxRoutingRuleType.enterprise:
                             resultBuilder.Append(" Enterprise Id ");
                             searchKey = lvwEnterprise.SelectedItems[0].Name;
                             break;
-                        case FaxRoutingRuleType.Practice:
+                        case FaxRoutingRuleType.practice:
                             resultBuilder.Append(" Practice Id ");
                             // Practice rules are tested against "enterpriseId,practiceId", so both
                             // an enterprise and a practice must be selected.
                             searchKey = lvwEnterprise.SelectedItems[0].Name + "," + lvwPractice.SelectedItems[0].Name;
                             break;
-                        case FaxRoutingRuleType.Location:
+                        case FaxRoutingRuleType.location:
                             resultBuilder.Append(" Location Id ");
                             searchKey = lvwLocation.SelectedItems[0].Name;
                             break;
-                        case FaxRoutingRuleType.FaxMask:
+                        case FaxRoutingRuleType.regex:
                             resultBuilder.Append(" Fax Mask ");
                             searchKey = txtFaxNumber.Text.Trim();
                             break;

@@ -122,7 +122,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         [Fact]
         public void DeleteFolderDeletesItsRulesOnlyOnOk()
         {
-            FaxQueue q = SavedQueueWithRules("LocationID", "L1");
+            FaxQueue q = SavedQueueWithRules("location", "L1");
             WorkingFolders.ResetFaxQueues(1);
             WorkingFolders.SetFaxQueue(0, q);
             WorkingFolders.SaveFile();
@@ -145,7 +145,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         [Fact]
         public void RulesListAddsRuleWithNameAndRemoveRenumbers()
         {
-            FaxQueue q = SavedQueueWithRules("LocationID", "L1", "FaxMask", "555+");
+            FaxQueue q = SavedQueueWithRules("location", "L1", "regex", "555+");
             frmRulesListDialog list = new frmRulesListDialog();
             list.Queue = q;
             list.Show();
@@ -172,7 +172,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         [Fact]
         public void RuleEditorGroupsPracticesAndSelectEditsRule()
         {
-            FaxQueue q = SavedQueueWithRules("EnterpriseID", "E1");
+            FaxQueue q = SavedQueueWithRules("enterprise", "E1");
             frmRulesListDialog list = new frmRulesListDialog();
             list.Queue = q;
             list.Show();
@@ -195,13 +195,13 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
             Assert.False(okBeforeChoice);
             Assert.Equal("1, practice, North Heart", ListRows(list)[0]);
             Assert.Equal("E1,P2", q.FaxRoutingRules.Single().RuleData);
-            Assert.Equal(FaxRoutingRuleType.PracticeID, q.FaxRoutingRules.Single().RuleType);
+            Assert.Equal(FaxRoutingRuleType.practice, q.FaxRoutingRules.Single().RuleType);
         }
 
         [Fact]
         public void RulesTestReportsMatchNoMatchAndSkip()
         {
-            FaxQueue q = SavedQueueWithRules("LocationID", "L2", "EnterpriseID", "E1", "FaxMask", "555+", "PracticeID", "E1,P1");
+            FaxQueue q = SavedQueueWithRules("location", "L2", "enterprise", "E1", "regex", "555+", "practice", "E1,P1");
             frmRulesTest test = new frmRulesTest();
             test.Queue = q;
             test.Show();

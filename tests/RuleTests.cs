@@ -189,23 +189,23 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         [Fact]
         public void EvaluateMatchesIdsAndMasks()
         {
-            Assert.True(Rule(FaxRoutingRuleType.Enterprise, "E1").Evaluate("E1"));
-            Assert.False(Rule(FaxRoutingRuleType.Enterprise, "E1").Evaluate("E2"));
-            Assert.True(Rule(FaxRoutingRuleType.Practice, "E1,P1").Evaluate("E1,P1"));
+            Assert.True(Rule(FaxRoutingRuleType.enterprise, "E1").Evaluate("E1"));
+            Assert.False(Rule(FaxRoutingRuleType.enterprise, "E1").Evaluate("E2"));
+            Assert.True(Rule(FaxRoutingRuleType.practice, "E1,P1").Evaluate("E1,P1"));
             Assert.False(Rule(FaxRoutingRuleType.location, "L1").Evaluate("L2"));
             Assert.True(Rule(FaxRoutingRuleType.regex, "555+").Evaluate("(555) 123-4"));
-            Assert.True(Rule(FaxRoutingRuleType.FaxMask, "555+").Evaluate("555"));
-            Assert.True(Rule(FaxRoutingRuleType.FaxMask, "1~5?").Evaluate("157"));
-            Assert.True(Rule(FaxRoutingRuleType.FaxMask, "1~5?").Evaluate("1257"));
-            Assert.False(Rule(FaxRoutingRuleType.FaxMask, "1~5?").Evaluate("12357"));
-            Assert.False(Rule(FaxRoutingRuleType.FaxMask, "1~5?").Evaluate("15"));
-            Assert.False(Rule(FaxRoutingRuleType.FaxMask, "555+").Evaluate("4555"));
+            Assert.True(Rule(FaxRoutingRuleType.regex, "555+").Evaluate("555"));
+            Assert.True(Rule(FaxRoutingRuleType.regex, "1~5?").Evaluate("157"));
+            Assert.True(Rule(FaxRoutingRuleType.regex, "1~5?").Evaluate("1257"));
+            Assert.False(Rule(FaxRoutingRuleType.regex, "1~5?").Evaluate("12357"));
+            Assert.False(Rule(FaxRoutingRuleType.regex, "1~5?").Evaluate("15"));
+            Assert.False(Rule(FaxRoutingRuleType.regex, "555+").Evaluate("4555"));
         }
 
         [Fact]
         public void MoreSpecificKindWeighsMore()
         {
-            int[] weights = new[] { FaxRoutingRuleType.EnterpriseID, FaxRoutingRuleType.PracticeID, FaxRoutingRuleType.LocationID, FaxRoutingRuleType.FaxMask }
+            int[] weights = new[] { FaxRoutingRuleType.enterprise, FaxRoutingRuleType.practice, FaxRoutingRuleType.location, FaxRoutingRuleType.regex }
                 .Select(t => Rule(t, "").RuleWeight).ToArray();
             Assert.Equal(weights.OrderBy(w => w).Distinct(), weights);
         }
@@ -214,9 +214,9 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager.Tests
         public void StoreAddsReplacesDeletesInRuleIdOrder()
         {
             FaxRoutingRuleTable store = FaxRoutingRuleDB.Instance;
-            store.UpdateRow(Rule(FaxRoutingRuleType.FaxMask, "9+", "Q0002"));
-            store.UpdateRow(Rule(FaxRoutingRuleType.EnterpriseID, "E1", "Q0001"));
-            store.UpdateRow(Rule(FaxRoutingRuleType.EnterpriseID, "E2", "Q0001"));
+            store.UpdateRow(Rule(FaxRoutingRuleType.regex, "9+", "Q0002"));
+            store.UpdateRow(Rule(FaxRoutingRuleType.enterprise, "E1", "Q0001"));
+            store.UpdateRow(Rule(FaxRoutingRuleType.enterprise, "E2", "Q0001"));
             store.SaveData();
             store.LoadData();
 

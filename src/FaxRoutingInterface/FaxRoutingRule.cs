@@ -6,32 +6,19 @@ using System.Text.RegularExpressions;
 namespace GalraNo.Faxing.FaxRoutingInterface
 {
     /// <summary>
-    /// The four kinds of routing rule. The rules list names them EnterpriseID, PracticeID,
-    /// LocationID; the rules test Enterprise, Practice, Location, FaxMask; the rule editor
-    /// enterprise, practice, location, regex.
+    /// The four kinds of routing rule, under the names the rule editor lists and the rule store
+    /// keeps.
     /// </summary>
-    /// <remarks>
-    /// Where names share a value, ToString returns the one a binary search over the names sorted
-    /// by value finds, which keeps declaration order among equal values; the order below makes it
-    /// the editor's name, which the editor lists and the rule store keeps.
-    /// </remarks>
     public enum FaxRoutingRuleType
     {
         /// <summary>The rule data is an enterprise id.</summary>
-        EnterpriseID = 0,
-        Enterprise = EnterpriseID,
-        enterprise = EnterpriseID,
+        enterprise = 0,
         /// <summary>The rule data is "enterpriseId,practiceId".</summary>
-        PracticeID = 1,
-        Practice = PracticeID,
-        practice = PracticeID,
+        practice = 1,
         /// <summary>The rule data is a location id.</summary>
-        LocationID = 2,
-        Location = LocationID,
-        location = LocationID,
-        regex = FaxMask,
+        location = 2,
         /// <summary>The rule data is a fax number mask.</summary>
-        FaxMask = 3
+        regex = 3
     }
 
     /// <summary>
@@ -117,11 +104,11 @@ namespace GalraNo.Faxing.FaxRoutingInterface
             {
                 switch (m_ruleType)
                 {
-                    case FaxRoutingRuleType.EnterpriseID:
+                    case FaxRoutingRuleType.enterprise:
                         return 10;
-                    case FaxRoutingRuleType.PracticeID:
+                    case FaxRoutingRuleType.practice:
                         return 20;
-                    case FaxRoutingRuleType.LocationID:
+                    case FaxRoutingRuleType.location:
                         return 30;
                     default:
                         return 40;
@@ -136,7 +123,7 @@ namespace GalraNo.Faxing.FaxRoutingInterface
         /// </summary>
         public bool Evaluate(string key)
         {
-            if (m_ruleType != FaxRoutingRuleType.FaxMask)
+            if (m_ruleType != FaxRoutingRuleType.regex)
             {
                 return string.Equals(m_ruleData, key);
             }
@@ -173,10 +160,10 @@ namespace GalraNo.Faxing.FaxRoutingInterface
             FaxRoutingRule rule;
             switch (ruleType)
             {
-                case FaxRoutingRuleType.EnterpriseID:
+                case FaxRoutingRuleType.enterprise:
                     rule = new EnterpriseIDRule();
                     break;
-                case FaxRoutingRuleType.PracticeID:
+                case FaxRoutingRuleType.practice:
                     rule = new PracticeIDRule();
                     break;
                 default:
@@ -201,7 +188,7 @@ namespace GalraNo.Faxing.FaxRoutingInterface
         /// <summary>
         /// An empty enterprise rule.
         /// </summary>
-        public EnterpriseIDRule() : base(FaxRoutingRuleType.EnterpriseID)
+        public EnterpriseIDRule() : base(FaxRoutingRuleType.enterprise)
         {
         }
     }
@@ -214,7 +201,7 @@ namespace GalraNo.Faxing.FaxRoutingInterface
         /// <summary>
         /// An empty practice rule.
         /// </summary>
-        public PracticeIDRule() : base(FaxRoutingRuleType.PracticeID)
+        public PracticeIDRule() : base(FaxRoutingRuleType.practice)
         {
         }
     }
@@ -227,7 +214,7 @@ namespace GalraNo.Faxing.FaxRoutingInterface
         /// <summary>
         /// An empty location rule.
         /// </summary>
-        public LocationIDRule() : base(FaxRoutingRuleType.LocationID)
+        public LocationIDRule() : base(FaxRoutingRuleType.location)
         {
         }
     }
