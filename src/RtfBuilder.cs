@@ -114,7 +114,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     }
                     else if (line.IndexOf("*KEY*") != -1)
                     {
-                        if (level == LogLevel.VerboseDebug || level == LogLevel.Debug || level == LogLevel.Concise)
+                        if (level == LogLevel.DEBUG || level == LogLevel.DETAILED || level == LogLevel.MODINFO)
                         {
                             color = RtfColor.green;
                             fPrint = true;
@@ -123,7 +123,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     }
                     else if (line.IndexOf("*INT*") != -1)
                     {
-                        if (level == LogLevel.VerboseDebug || level == LogLevel.Debug)
+                        if (level == LogLevel.DEBUG || level == LogLevel.DETAILED)
                         {
                             color = RtfColor.blue;
                             fPrint = true;
@@ -132,7 +132,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     }
                     else if (line.IndexOf("*DBG*") != -1)
                     {
-                        if (level == LogLevel.VerboseDebug)
+                        if (level == LogLevel.DEBUG)
                         {
                             color = RtfColor.yellow;
                             fPrint = true;
@@ -146,7 +146,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     }
                     else if (!fFirstPosNumeric)
                     {
-                        if (level == LogLevel.VerboseDebug)
+                        if (level == LogLevel.DEBUG)
                         {
                             color = RtfColor.yellow;
                             fPrint = true;
@@ -154,7 +154,7 @@ namespace GalraNo.Faxing.FaxRoutingSvcManager
                     }
                     else
                     {
-                        if (level == LogLevel.VerboseDebug || level == LogLevel.Error || level == LogLevel.Debug || level == LogLevel.Concise)
+                        if (level == LogLevel.DEBUG || level == LogLevel.ERROR || level == LogLevel.DETAILED || level == LogLevel.MODINFO)
                         {
                             color = RtfColor.white;
                             fPrint = true;
